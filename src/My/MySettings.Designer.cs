@@ -1,0 +1,54 @@
+#pragma warning disable 1591
+
+namespace EtsyHeart.My {
+    
+    
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "10.0.0.0")]
+    [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+    internal sealed class MySettings : global::System.Configuration.ApplicationSettingsBase {
+
+        private static MySettings defaultInstance = ((MySettings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new MySettings())));
+
+        private static bool addedHandler;
+
+        private static object addedHandlerLockObject = new object();
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public MySettings() {
+        }
+
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        private static void AutoSaveSettings(object sender, global::System.EventArgs e) {
+            if (My.MyProject.Application.SaveMySettingsOnExit) {
+                My.MySettingsProperty.Settings.Save();
+            }
+        }
+        
+        public static MySettings Default {
+            
+            get {
+                if ((addedHandler == false)) {
+                    object obj = addedHandlerLockObject;
+                    Microsoft.VisualBasic.CompilerServices.ObjectFlowControl.CheckForSyncLockOnValueType(obj);
+                    bool lockTaken = false;
+                    try {
+                        System.Threading.Monitor.Enter(obj, ref lockTaken);
+                        if ((addedHandler == false)) {
+                            global::Microsoft.VisualBasic.ApplicationServices.ShutdownEventHandler shutdownHandler = AutoSaveSettings;
+                            My.MyProject.Application.Shutdown += shutdownHandler;
+                            addedHandler = true;
+                        }
+                    }
+                    finally {
+                        if ((lockTaken == true)) {
+                            System.Threading.Monitor.Exit(obj);
+                        }
+                    }
+                }
+                return defaultInstance;
+            }
+        }
+    }
+}
+#pragma warning restore 1591
