@@ -7,6 +7,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Net;
 using HtmlAgilityPack;
+using HtmlDocument = HtmlAgilityPack.HtmlDocument;
 namespace EtsyHeart {
     internal static class ModCrypt {
         public static string LicString;
