@@ -35,8 +35,7 @@ namespace EtsyHeart.My {
                     try {
                         System.Threading.Monitor.Enter(obj, ref lockTaken);
                         if ((addedHandler == false)) {
-                            global::Microsoft.VisualBasic.ApplicationServices.ShutdownEventHandler shutdownHandler = AutoSaveSettings;
-                            My.MyProject.Application.Shutdown += shutdownHandler;
+                            My.MyProject.Application.Shutdown += AutoSaveSettings;
                             addedHandler = true;
                         }
                     }
