@@ -29,19 +29,10 @@ namespace EtsyHeart.My {
             
             get {
                 if ((addedHandler == false)) {
-                    object obj = addedHandlerLockObject;
-                    Microsoft.VisualBasic.CompilerServices.ObjectFlowControl.CheckForSyncLockOnValueType(obj);
-                    bool lockTaken = false;
-                    try {
-                        System.Threading.Monitor.Enter(obj, ref lockTaken);
+                    lock (addedHandlerLockObject) {
                         if ((addedHandler == false)) {
                             My.MyProject.Application.Shutdown += AutoSaveSettings;
                             addedHandler = true;
-                        }
-                    }
-                    finally {
-                        if ((lockTaken == true)) {
-                            System.Threading.Monitor.Exit(obj);
                         }
                     }
                 }
